@@ -1,0 +1,4 @@
+// Helpers shared between the scripts that import this namespace; none is used yet.
+namespace ObnoNo.SharedFunctions
+{
+}
