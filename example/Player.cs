@@ -138,8 +138,10 @@ public class Player
 		else if (w[0] == "wait")
 			for (int i = 1; i < float.Parse(w[1]) * 50; i++)
 				Engine.Frame();
-		else if (w[0] == "shoot")
+		else if (w[0] == "shoot" && GameObject.Find("Bola") != null)
 			GameObject.Find("Bola").GetComponent<BolaController>().Shoot(new Vector3(float.Parse(w[1]), float.Parse(w[2])));
+		else if (w[0] == "shoot")
+			Console.WriteLine("not on screen: Bola");
 		else if (w[0] == "show")
 			Show();
 		else
@@ -156,7 +158,7 @@ public class Player
 			+ "; score: " + score.text + "; level: " + level.text + "; lives shown: " + vidas.Count(v => v.enabled));
 		Console.WriteLine("music: " + (music.isPlaying ? music.clip.name + " (pitch " + music.pitch + ")" : "off")
 			+ "; audio: " + (data.audioEnabled ? "on" : "off") + "; language: " + Localization.language
-			+ "; birds out: " + GameObject.FindGameObjectsWithTag("birds").Length + "; paused: " + (pause.enabled ? "yes" : "no")
+			+ "; birds out: " + GameObject.FindGameObjectsWithTag("birds").Length + "; paused: " + (pause.enabled && pause.gameObject.activeInHierarchy ? "yes" : "no")
 			+ "; messages: " + string.Join(" ", Engine.active.Select(g => g.GetComponent<ScoreBonusMessage>()).Where(m => m != null).Select(m => m.GetComponent<UILabel>().text)));
 	}
 
