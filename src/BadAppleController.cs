@@ -38,6 +38,8 @@ public class BadAppleController : MonoBehaviour
 			Destroy(gameObject.GetComponent<Rigidbody>());
 			
 			BirdsGenerator.ocupado[position] = false;
+			// The fallen apple is no longer on the tree, so trunk taps count nothing until the next one.
+			StateManager.instanceRef.gameDataRef.appleOnTree = null;
 			// Cleared so the slot is freed once per fall; the object itself stays and is reused by
 			// the next spawn.
 			cayendo = false;

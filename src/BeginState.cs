@@ -29,9 +29,7 @@ public class BeginState : IStateBase
 		audioButton = GameObject.Find ("AudioButton");
 		musicButton = GameObject.Find ("MusicButton");
 		
-		// Uses += while the others use =, so each new BeginState adds another start handler to the
-		// same button.
-		UIEventListener.Get(button).onClick += startButtonClick;
+		UIEventListener.Get(button).onClick = startButtonClick;
 		UIEventListener.Get(highScoreButton).onClick = highscoreButtonClick;
 		UIEventListener.Get(audioButton).onClick = audioButtonClick;
 		UIEventListener.Get(musicButton).onClick = musicButtonClick;

@@ -238,9 +238,9 @@ public class BirdsGenerator : MonoBehaviour {
 				
 				yield return new WaitForSeconds(flightTime);
 				
-				// Still existing after the return flight means the bird escaped with the apple and
-				// a life is lost.
-				if(go != null)
+				// Still existing and not shot after the return flight means the bird escaped with the
+				// apple and a life is lost.
+				if(go != null && !animator.GetBool("Caer"))
 				{
 					Destroy ( go );
 					StateManager.instanceRef.gameDataRef.lives--;
@@ -297,14 +297,14 @@ public class BirdsGenerator : MonoBehaviour {
 		
 		int pos = Random.Range(0, positions.Length);
 		int count = 0;
-		// Counts from pos to the first free slot, but the check below still uses pos, so the pig
-		// appears only if pos itself is free.
+		// Counts from pos to the first free slot, which the pig takes.
 		while(count < ocupado.Length)
 		{
 			if(!ocupado[(pos + count) % ocupado.Length])
 				break;
 			count++;
 		}
+		pos = (pos + count) % ocupado.Length;
 		
 		if(!ocupado[pos])
 		{
@@ -378,6 +378,7 @@ public class BirdsGenerator : MonoBehaviour {
 				break;
 			count++;
 		}
+		pos = (pos + count) % ocupado.Length;
 		
 		if(!ocupado[pos])
 		{
