@@ -111,12 +111,13 @@ public class Player
 		return go;
 	}
 
-	/// <summary>Carries out one command, then runs a frame.</summary>
+	/// <summary>Carries out one command in a frame of its own.</summary>
 	public void Run(string line)
 	{
 		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0)
 			return;
+		Action input = null;
 		GameObject[] named = Engine.active.Where(g => w.Length > 1 && g.name == w[1]).ToArray();
 		int n = w.Length > 2 && w[0] == "tap" ? int.Parse(w[2]) : 1;
 		if (w[0] == "click" || w[0] == "tap" || w[0] == "where")
@@ -124,14 +125,14 @@ public class Player
 			if (named.Length < n)
 				Console.WriteLine("not on screen: " + w[1] + (n > 1 ? " " + n : ""));
 			else if (w[0] == "click")
-				named[0].SendMessage("OnClick");
+				input = () => named[0].SendMessage("OnClick");
 			else if (w[0] == "where")
 				foreach (GameObject g in named)
 					Console.WriteLine(g.name + " at " + g.transform.position + ", scale " + g.transform.localScale);
 			else if (named[n - 1].transform.localScale.x == 0)
 				Console.WriteLine("missed: " + w[1] + " is hidden");
 			else
-				named[n - 1].SendMessage("OnMouseDown");
+				input = () => named[n - 1].SendMessage("OnMouseDown");
 		}
 		else if (w[0] == "key")
 			Input.keyDown = Enum.Parse<KeyCode>(w[1], true);
@@ -139,14 +140,14 @@ public class Player
 			for (int i = 1; i < float.Parse(w[1]) * 50; i++)
 				Engine.Frame();
 		else if (w[0] == "shoot" && GameObject.Find("Bola") != null)
-			GameObject.Find("Bola").GetComponent<BolaController>().Shoot(new Vector3(float.Parse(w[1]), float.Parse(w[2])));
+			input = () => GameObject.Find("Bola").GetComponent<BolaController>().Shoot(new Vector3(float.Parse(w[1]), float.Parse(w[2])));
 		else if (w[0] == "shoot")
 			Console.WriteLine("not on screen: Bola");
 		else if (w[0] == "show")
 			Show();
 		else
 			Console.WriteLine("commands: click NAME, tap NAME [N], key escape, wait SECONDS, shoot X Y, where NAME, show");
-		Engine.Frame();
+		Engine.Frame(input);
 	}
 
 	void Show()

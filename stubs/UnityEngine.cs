@@ -40,7 +40,8 @@ namespace UnityEngine
 				Prefab(child.gameObject);
 		}
 
-		public static void Frame()
+		/// <summary>Runs a frame; the player's input comes after the Start calls and before Update, as in Unity.</summary>
+		public static void Frame(Action input = null)
 		{
 			if (!running)
 			{
@@ -58,6 +59,7 @@ namespace UnityEngine
 					if (b.Call("Start") is IEnumerator routine)
 						b.StartCoroutine(routine);
 				}
+			input?.Invoke();
 			foreach (MonoBehaviour b in Behaviours())
 				if (b.Live && b.started)
 					b.Call("Update");
