@@ -400,7 +400,6 @@ namespace UnityEngine
 		public static Color green => new Color(0, 1, 0);
 		public static Color red => new Color(1, 0, 0);
 		public static Color Lerp(Color x, Color y, float t) => new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		public override string ToString() => $"RGBA({r:0.##}, {g:0.##}, {b:0.##}, {a:0.##})";
 	}
 
 	public static class Time
