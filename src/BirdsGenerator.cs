@@ -416,6 +416,10 @@ public class BirdsGenerator : MonoBehaviour {
 			
 			yield return new WaitForSeconds(5f);
 			
+			// A knocked apple frees its slot itself when it leaves the screen, so only an apple still
+			// on the tree frees it here.
+			bool enArbol = StateManager.instanceRef.gameDataRef.appleOnTree == go && !go.GetComponent<BadAppleController>().isFalling();
+			
 			// After 5 s the apple is hidden whether or not it was knocked down.
 			if(go != null)
 			{
@@ -428,9 +432,8 @@ public class BirdsGenerator : MonoBehaviour {
 				iTween.ScaleTo(go, args);
 			}
 			
-			// Frees the slot even while a knocked apple may still be falling; BadAppleController
-			// frees it again when it leaves the screen.
-			ocupado[pos] = false;
+			if(enArbol)
+				ocupado[pos] = false;
 			
 		}
 		

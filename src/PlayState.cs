@@ -19,6 +19,8 @@ public class PlayState : IStateBase
 		manager.pantallaInicio.SetActive(false);
 
 		cameraObject = GameObject.Find ("Main Camera");
+		// Each level raises the pitch, so a new game starts the music at normal speed again.
+		cameraObject.audio.pitch = 1f;
 		if(manager.gameDataRef.musicEnabled)
 		{
 			cameraObject.audio.clip = StateManager.instanceRef.music;
