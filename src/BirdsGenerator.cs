@@ -163,15 +163,15 @@ public class BirdsGenerator : MonoBehaviour {
 			//cambiar los intervalos
 			stayTime = (10f - level) / 10f + 1;
 			flightTime = (10f - level) / 10f * 1.5f + 1.5f;
-			newBirdTime = (10f - (float)level) / 10f + 1f;
-			pigStayTime = (10f - (float)level)/10f + 1f;
-			newPigTime = (10f - (float)level)/10f + pigStayTime + 0.2f;
+			newBirdTime = (10f - level) / 10f + 1f;
+			pigStayTime = (10f - level)/10f + 1f;
+			newPigTime = (10f - level)/10f + pigStayTime + 0.2f;
 		}
 		else if(level <= 20)
 		{
 			// From level 11 to 20 only bird interval keeps shrinking: level 11 gives 1.0, level 20
 			// gives 0.1. Beyond 20 values stay as they were.
-			newBirdTime = (20f-(float)level)/10f + 0.1f;
+			newBirdTime = (20f-level)/10f + 0.1f;
 			pigStayTime = 1f;
 		}
 		
