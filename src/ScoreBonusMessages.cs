@@ -20,24 +20,24 @@ public class ScoreBonusMessages : MonoBehaviour {
         // Converts the world position into the parent's local space so the label appears where the
         // score happened.
         newGO.transform.localPosition = newGO.transform.parent.InverseTransformPoint(pos);
-        UILabel component = newGO.GetComponent<UILabel>();
+        UILabel label = newGO.GetComponent<UILabel>();
 
         if (score < 0) {
-            component.text = "-" + (-score).ToString();
+            label.text = "-" + (-score).ToString();
         } else {
-            component.text = "+" + score.ToString();
+            label.text = "+" + score.ToString();
         }
 
         // Only 1, 5 and -5 get a colour; any other score keeps the prefab's label colour.
         switch (score) {
             case 1:
-                component.color = Color.white;
+                label.color = Color.white;
                 break;
             case 5:
-                component.color = Color.green;
+                label.color = Color.green;
                 break;
             case -5:
-                component.color = Color.red;
+                label.color = Color.red;
                 break;
             default:
                 break;
@@ -45,7 +45,7 @@ public class ScoreBonusMessages : MonoBehaviour {
 
         // Both tweens last one second, so the label is destroyed just as its alpha reaches zero.
         Hashtable args = iTween.Hash("scale", new Vector3(1.5f, 1.5f), "easetype", "linear", "time", 1f, "oncomplete", "finishAnimation", "oncompletetarget", newGO);
-        Color animColor = component.color;
+        Color animColor = label.color;
         // Same colour with alpha 0, so the label fades out without changing hue.
         Color toColor = new Color(animColor.r, animColor.g, animColor.b, 0);
         Hashtable args2 = iTween.Hash("from", animColor, "to", toColor, "time", 1f, "easetype", "linear", "onupdate", "updateAnim", "onupdatetarget", newGO);
