@@ -12,10 +12,7 @@ public class GameData : MonoBehaviour
 	
 	// Atributos
 	public int score;
-	/// <summary>
-	/// Matches MAX_LIVES, which PlayState uses to show the life icons.
-	/// </summary>
-	public int lives = 3;
+	public int lives = MAX_LIVES;
 	public bool audioEnabled;
 	public bool musicEnabled;
 	public int level = 1; 
@@ -34,7 +31,7 @@ public class GameData : MonoBehaviour
 	void Start () {
 	
 		score = 0;
-		lives = 3;
+		lives = MAX_LIVES;
 		level = 1;
 		birdsKilledCounter = 0;
 		appleOnTree = null;
@@ -51,7 +48,7 @@ public class GameData : MonoBehaviour
 	public void resetParams()
 	{
 		score = 0;
-		lives = 3;
+		lives = MAX_LIVES;
 		level = 1;
 		birdsKilledCounter = 0;
 		appleOnTree = null;
