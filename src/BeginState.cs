@@ -8,7 +8,7 @@ using UnityEngine.SocialPlatforms;
 /// </summary>
 public class BeginState : IStateBase
 {		
-	private GameObject button ;
+	private GameObject startButton ;
 	private GameObject highScoreButton ;
 	private GameObject audioButton;
 	private GameObject musicButton;
@@ -24,12 +24,12 @@ public class BeginState : IStateBase
 		manager.pantallaInicio.SetActive(true);
 		manager.pantallaJuego.SetActive (true);
 		
-		button = GameObject.Find ("StartButton");
+		startButton = GameObject.Find ("StartButton");
 		highScoreButton = GameObject.Find("HighScoreButton");
 		audioButton = GameObject.Find ("AudioButton");
 		musicButton = GameObject.Find ("MusicButton");
 		
-		UIEventListener.Get(button).onClick = startButtonClick;
+		UIEventListener.Get(startButton).onClick = startButtonClick;
 		UIEventListener.Get(highScoreButton).onClick = highscoreButtonClick;
 		UIEventListener.Get(audioButton).onClick = audioButtonClick;
 		UIEventListener.Get(musicButton).onClick = musicButtonClick;
